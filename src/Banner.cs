@@ -56,7 +56,7 @@ public class Banner : MonoBehaviour
 		// initialize also admob
 		admob.Admob.Instance().initAdmob(admobBannerID, admobIntersID);
 		// Create a fb banner
-		adView = new AdView (facebookBannerID, AdSize.BANNER_HEIGHT_50);
+		adView = new AdView (facebookBannerID, AudienceNetwork.AdSize.BANNER_HEIGHT_50);
 
 		// Register the ad view for ad events.
 		adView.Register (this.gameObject);
