@@ -78,11 +78,15 @@ public class GameTests {
 		PlayerPrefs.SetInt ("MONEY", 0);
 		GameObject fruit = GameObject.FindWithTag ("FruitCollider");
 		Assert.Equal (4, fruit.transform.position.y); // at a target
+		float x = fruit.transform.position.x;
 		host.Run ("shoot");
+		Assert.NotEqual (x, fruit.transform.position.x);
 		Assert.Equal (10, host.pen.rb.velocity.y);
 		host.Run ("hit");
 		Assert.Single (Regex.Matches (Said, "Sound sound plays"));
-		Assert.True (fruit.GetComponent<FruitMovement> ().cancelMovement);
+		x = fruit.transform.position.x;
+		host.Step ();
+		Assert.Equal (x, fruit.transform.position.x);
 		Assert.Same (host.pen.rb, fruit.GetComponent<FixedJoint2D> ().connectedBody);
 		host.Run ("land");
 		Assert.False (fruit);
