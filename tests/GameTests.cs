@@ -92,7 +92,9 @@ public class GameTests {
 		Assert.False (fruit);
 		Assert.NotNull (GameObject.FindWithTag ("FruitCollider"));
 		host.Run ("shoot");
+		GameObject.Find ("sound").GetComponent<PlaySound> ().playSound (); // still playing when the pen hits
 		host.Run ("hit");
+		Assert.Equal (2, Regex.Matches (Said, "Sound sound plays").Count);
 		Assert.Equal ("3", host.pen.scoreText.text);
 		Assert.Equal (3, PlayerPrefs.GetInt ("SCORE"));
 		Assert.Equal (3, PlayerPrefs.GetInt ("CURRENTSCORE"));
