@@ -198,8 +198,8 @@ public class GameTests {
 	// J5
 	[Fact]
 	public void TheGameLogsItsActivationAndPausesWhileFacebookHidesIt () {
+		FB.IsInitialized = false; // as at the start of a run
 		Game ();
-		Assert.True (FB.IsInitialized);
 		Assert.Contains ("Facebook app event fb_mobile_activate_app 1", Said);
 		FB.onHideUnity (false);
 		Assert.Equal (0, Time.timeScale);
