@@ -107,6 +107,9 @@ public class GameTests {
 	[Fact]
 	public void AComboPastTheTablesTakesTheirLastEntries () {
 		Host host = Game ();
+		host.Run ("shoot");
+		host.Run ("hit");
+		host.Run ("land");
 		host.Run ("back"); // Back zeroes the combo too
 		host.Run ("tap start");
 		PlayerPrefs.SetInt ("MONEY", 0);
