@@ -336,7 +336,6 @@ namespace UnityEngine {
 	}
 
 	public struct Quaternion {
-		public float x, y, z, w;
 	}
 
 	public struct Rect {
@@ -389,7 +388,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum RigidbodyConstraints2D { None, FreezeAll }
+	public enum RigidbodyConstraints2D { None }
 
 	public class Rigidbody2D : Component {
 		public bool isKinematic;
