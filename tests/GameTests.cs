@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
@@ -64,7 +63,7 @@ public class GameTests {
 		typeof (PenShooter).GetField ("hasShownDialog", BindingFlags.NonPublic | BindingFlags.Static).SetValue (null, shown);
 	}
 
-	static string Sprite (string name) {
+	static string SpriteShown (string name) {
 		Sprite sprite = GameObject.Find (name).GetComponent<SpriteRenderer> ().sprite;
 		return sprite == null ? "none" : sprite.name;
 	}
@@ -236,7 +235,7 @@ public class GameTests {
 			GlobalStateData.Instance.interstitialShown = false;
 			Host host = new Host ();
 			Assert.Equal (0, Scene);
-			Assert.Equal ("none", Sprite ("icon1"));
+			Assert.Equal ("none", SpriteShown ("icon1"));
 			host.Run ("back");
 			Assert.Null (GameObject.Find ("exitDialog"));
 		} finally {
@@ -290,14 +289,14 @@ public class GameTests {
 		Host host = Game ();
 		PlayerPrefs.SetInt ("CURRENTSCORE", 9);
 		host.Run ("tap character");
-		Assert.Equal ("eyes", Sprite ("eyes"));
-		Assert.Equal ("hat", Sprite ("accessory1"));
+		Assert.Equal ("eyes", SpriteShown ("eyes"));
+		Assert.Equal ("hat", SpriteShown ("accessory1"));
 		PlayerPrefs.SetInt ("CURRENTSCORE", 10);
 		string seen = "";
 		for (int i = 0; i < 40; i++) {
 			host.Run ("back");
 			host.Run ("tap character");
-			seen += Sprite ("eyes") + "|" + Sprite ("accessory1") + "|";
+			seen += SpriteShown ("eyes") + "|" + SpriteShown ("accessory1") + "|";
 		}
 		Assert.Contains ("thug eyes", seen);
 		Assert.Contains ("crown", seen);
