@@ -114,6 +114,8 @@ public class Host {
 			menu.eIcon3 = images [2];
 			Button ("yes", menu.exitButtonClickedYes).transform.parent = menu.exitDialogWithIcons.transform;
 			Button ("no", menu.exitButtonClickedNo).transform.parent = menu.exitDialogWithIcons.transform;
+			Button ("yes", menu.exitButtonClickedYes).transform.parent = menu.exitDialogWithoutIcons.transform;
+			Button ("no", menu.exitButtonClickedNo).transform.parent = menu.exitDialogWithoutIcons.transform;
 		} else if (scene == 1) {
 			GameObject banner = new GameObject ("banner");
 			banner.SetActive (false);

@@ -92,6 +92,7 @@ public class Banner : MonoBehaviour
 			admob.Admob.Instance().removeBanner("defaultBanner");
 		}
 		// Dispose of interstitial ad when the scene is destroyed
+		admob.Admob.Instance().interstitialEventHandler -= onInterstitialEvent;
 		if (interstitialAd != null)
 			interstitialAd.Dispose ();
 	}
@@ -120,6 +121,7 @@ public class Banner : MonoBehaviour
 		interstitialAd.InterstitialAdDidFailWithError = (delegate(string error) {
 			Debug.Log("Interstitial ad failed to load with error: " + error);
 			Debug.Log("Trying to load admob...");
+			admob.Admob.Instance().interstitialEventHandler -= onInterstitialEvent; // once, however often it fails
 			admob.Admob.Instance().interstitialEventHandler += onInterstitialEvent;
 		});
 		interstitialAd.InterstitialAdWillLogImpression = (delegate() {
@@ -140,7 +142,7 @@ public class Banner : MonoBehaviour
 		interstitialAd.LoadAd ();
 
 
-		if(showInterstitialOnLoad){
+		if(showInterstitialOnLoad && admob.Admob.Instance().isInterstitialReady()){
 			showInterstitialOnLoad = false;
 			ShowInterstitialChain ();
 		}
@@ -153,6 +155,10 @@ public class Banner : MonoBehaviour
 		}
 		if (eventName == AdmobEvent.onAdFailedToLoad) {
 			interstitialAd.LoadAd ();
+		}
+		if (eventName == AdmobEvent.onAdLoaded && showInterstitialOnLoad) {
+			showInterstitialOnLoad = false;
+			ShowInterstitialChain ();
 		}
 	}
 		

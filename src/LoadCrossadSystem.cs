@@ -50,6 +50,11 @@ public class LoadCrossadSystem : MonoBehaviour {
 			startButton.SetActive (false);
 			exitDialogWithIcons.SetActive (true);
 		}
+		else if (Input.GetKeyUp(KeyCode.Escape))
+		{
+			startButton.SetActive (false);
+			exitDialogWithoutIcons.SetActive (true);
+		}
 	}
 
 	void Quit(){

@@ -184,6 +184,17 @@ public class GameTests {
 		host.Run ("back");
 		Assert.Contains ("Audience Network banner removed", Said);
 		Assert.Contains ("AdMob banner defaultBanner removed", Said);
+		output.GetStringBuilder ().Clear ();
+		host.Run ("tap start");
+		Assert.Single (Regex.Matches (Said, "handler onAdmobEvent---onAdFailedToLoad")); // the last scene's banner no longer answers
+		// an interstitial to show on load shows when AdMob's loads
+		Admob.fill = true;
+		GameObject banner = new GameObject ("banner");
+		banner.SetActive (false);
+		banner.AddComponent<Banner> ().showInterstitialOnLoad = true;
+		banner.SetActive (true);
+		host.Step ();
+		Assert.Contains ("AdMob interstitial shown", Said);
 	}
 
 	[Fact]
