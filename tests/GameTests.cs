@@ -13,7 +13,7 @@ using Facebook.Unity;
 using admob;
 using Xunit;
 
-// The jobs, driven through the example's host and scenes. The scripts' static state lasts the whole run,
+// The game, driven through the example's host and scenes. The scripts' static state lasts the whole run,
 // so the tests run one at a time, in one class.
 public class GameTests {
 	static string served = Directory.CreateTempSubdirectory ("promotion").FullName;
@@ -68,7 +68,6 @@ public class GameTests {
 		return sprite == null ? "none" : sprite.name;
 	}
 
-	// J1
 	[Fact]
 	public void AHitScoresByComboAndTheWinningLineBringsANewFruit () {
 		Host host = Game ();
@@ -132,7 +131,6 @@ public class GameTests {
 		Assert.Equal (1, PlayerPrefs.GetInt ("CURRENTSCORE"));
 	}
 
-	// J2
 	[Fact]
 	public void TheFifthThrowOpensTheRatingPromptOnceARun () {
 		RatingShown (false);
@@ -152,7 +150,6 @@ public class GameTests {
 		Assert.Equal (1, Scene);
 	}
 
-	// J3
 	[Fact]
 	public void EveryTenthThrowShowsAdMobsInterstitialAndLoadsAnother () {
 		RatingShown (true);
@@ -175,7 +172,6 @@ public class GameTests {
 		Assert.DoesNotContain ("AdMob interstitial shown", Said);
 	}
 
-	// J4
 	[Fact]
 	public void AdMobsFailureRetriesFacebookAndTheAdsGoWithTheScene () {
 		Admob.fill = false;
@@ -208,7 +204,6 @@ public class GameTests {
 		Assert.Contains ("AdMob banner defaultBanner shown: SmartBanner BOTTOM_CENTER", Said);
 	}
 
-	// J5
 	[Fact]
 	public void TheGameLogsItsActivationAndPausesWhileFacebookHidesIt () {
 		FB.IsInitialized = false; // as at the start of a run
@@ -220,7 +215,6 @@ public class GameTests {
 		Assert.Equal (1, Time.timeScale);
 	}
 
-	// J6
 	[Fact]
 	public void TheMenuTakesItsPromotionFromTheGamesOwnBlock () {
 		GlobalStateData.Instance.interstitialShown = false; // as at the start of a run
@@ -255,7 +249,6 @@ public class GameTests {
 		}
 	}
 
-	// J7
 	[Fact]
 	public void BackOpensTheExitDialogAndYesQuits () {
 		Host host = new Host ();
@@ -277,7 +270,6 @@ public class GameTests {
 		Assert.Null (GameObject.Find ("exitDialog"));
 	}
 
-	// J8
 	[Fact]
 	public void TappingAPromotedIconOpensItsStorePage () {
 		Host host = new Host ();
@@ -285,7 +277,6 @@ public class GameTests {
 		Assert.Equal ("market://details?id=com.example.four", Application.lastURL);
 	}
 
-	// J9
 	[Fact]
 	public void TheMoneyTextFollowsTheMoneyEveryFrame () {
 		Host host = Game ();
@@ -294,7 +285,6 @@ public class GameTests {
 		Assert.Equal ("$ 42", GameObject.Find ("money").GetComponent<Text> ().text);
 	}
 
-	// J10
 	[Fact]
 	public void TheCharactersPartsComeFromTheScore () {
 		Host host = Game ();
@@ -314,7 +304,6 @@ public class GameTests {
 		Assert.Contains ("none", seen); // a choice past the accessories
 	}
 
-	// J11
 	[Fact]
 	public void ScenesLoadFromTapsButtonsAndBack () {
 		Host host = Game ();
@@ -330,7 +319,6 @@ public class GameTests {
 		Assert.Equal (1, Scene);
 	}
 
-	// J12
 	[Fact]
 	public void TheCameraIsLetterboxedOrPillarboxedToNineBySixteen () {
 		new Host (1080, 2400);
@@ -343,7 +331,6 @@ public class GameTests {
 		Assert.Equal (0.1625, wide.x, 3);
 	}
 
-	// J13
 	[Fact]
 	public void OneGlobalStateLivesThroughSceneLoads () {
 		Host host = new Host ();
