@@ -8,7 +8,7 @@ public class CameraAndroidFix : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		float targetaspect = 9.0f/16.0f;
-		float windowaspect = (float)Screen.width/(float)Screen.height;
+		float windowaspect = (float)Screen.width/Screen.height;
 		float scaleheight = windowaspect/targetaspect;
 		Camera camera = GetComponent<Camera>();
 		if (scaleheight<1.0f)  

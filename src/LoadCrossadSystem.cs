@@ -124,7 +124,7 @@ public class LoadCrossadSystem : MonoBehaviour {
 			// compare if they have the same package
 			if (packageName.Equals (lines [cLine])) {
 				// add +1 to skip from the beginning
-				getDataWithGenericInfo (removeLinesFromStr (file, ((cLine + 1))));
+				getDataWithGenericInfo (removeLinesFromStr (file, cLine + 1));
 				break;
 			}
 
