@@ -159,18 +159,18 @@ public class LoadCrossadSystem : MonoBehaviour {
 				string exitIconString = states[2];
 				Debug.Log("Configuring first line " + exitIconString);
 
-				string[] states2 = splashHinterString.Split('_');
-				string[] states3 = splashIconString.Split('_');
-				string[] states4 = exitIconString.Split('_');
+				string[] splashHinterParts = splashHinterString.Split('_');
+				string[] splashIconParts = splashIconString.Split('_');
+				string[] exitIconParts = exitIconString.Split('_');
 
-				if (states2.Length == 2) {					
-					splashhinter = str2bool (states2[1]);
+				if (splashHinterParts.Length == 2) {					
+					splashhinter = str2bool (splashHinterParts[1]);
 				}
-				if (states3.Length == 2) {					
-					splashicons = str2bool (states3[1]);
+				if (splashIconParts.Length == 2) {					
+					splashicons = str2bool (splashIconParts[1]);
 				}
-				if (states4.Length == 2) {					
-					exiticons = str2bool (states4[1]);
+				if (exitIconParts.Length == 2) {					
+					exiticons = str2bool (exitIconParts[1]);
 				}
 
 				Debug.Log ("splashinter " + splashhinter + "-splashicon " + splashicons + "-exiticons" +exiticons);
